@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+
+namespace FENRAVO.TranslationAPI
+{
+    public class TranslationResponse
+    {
+        public string DetectedLanguage;
+        public double DetectedLanguageConfidence;
+        public string Output;
+    }
+} 

@@ -1,0 +1,21 @@
+namespace FENRAVO.TranslationAPI
+{
+    using System;
+    using FENRAVO.Common.APIService;
+    using FENRAVO.Common.APIService.Data;
+
+    /// <summary>
+    /// Error returned while using Translation API
+    /// </summary>
+    public class TranslationAPIException : APIException
+    {
+        public TranslationAPIException()
+            :base() { }
+
+        public TranslationAPIException(string message)
+            :base (message) { }
+
+        public TranslationAPIException(string message, System.Exception innerException)
+            :base (message, innerException) { }
+    }
+}

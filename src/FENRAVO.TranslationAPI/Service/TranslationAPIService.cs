@@ -238,7 +238,7 @@ namespace FENRAVO.TranslationAPI
 						Logger.Debug("Calling TranslationAPIService.UpdateProfileAsync(ServerbaseAdress = {@mServerbaseAdress}, Key = {@mKey})", this.mServerbaseAdress, LoggableKey);
 						if (!this.CanTranslateFileAsync.HasValue)
 						{
-							this.CanTranslateFileAsync = version >= sMinimalVersionForTranslateFileAsyn;
+							this.CanTranslateFileAsync = version.ComparePrecedenceTo(sMinimalVersionForTranslateFileAsyn) >= 0;
 						}
 					}
 				}

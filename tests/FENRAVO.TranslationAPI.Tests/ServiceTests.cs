@@ -131,5 +131,25 @@ namespace FENRAVO.TranslationAPI.Tests
             }
             await Assert.ThrowsAsync<APIException>(() => service.FilterImportAsync(new MemoryStream(), null, mCt));
         }
+
+        [Fact]
+        public async Task ITranslationAPITranslatesAndSendsFeedbackWithTheOptionsSetOnce()
+        {
+            var service = mServer.CreateService();
+            service.TranslationOptions = new TranslationOptions("fr", "en", "5");
+            ITranslationAPI api = service;
+
+            Assert.True(api.CanTranslate);
+            Assert.Equal("hello world", await api.TranslateAsync("bonjour monde", mCt));
+            Assert.Equal(new[] { "the cat", "black" }, await api.TranslateAsync(new[] { "le chat", "noir" }, mCt));
+
+            var feedback = new TranslationFeedback("le chat", "the cat") { TranslationOptions = api.TranslationOptions };
+            string sentId = null;
+            feedback.FeedbackSendt += (sender, e) => sentId = ((TranslationFeedback)sender).FeedbackId;
+            var feedbackId = await api.SendFeedbackAsync(feedback);
+
+            Assert.False(string.IsNullOrEmpty(feedbackId));
+            Assert.Equal(feedbackId, sentId);
+        }
     }
 }

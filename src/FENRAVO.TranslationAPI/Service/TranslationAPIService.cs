@@ -14,17 +14,24 @@ using FENRAVO.Common;
 
 namespace FENRAVO.TranslationAPI
 {
-	public class TranslationAPIService : APIServiceBase
+	public class TranslationAPIService : APIServiceBase, ITranslationAPI
 	{
 		public bool? CanTranslateFileAsync { get; set; }
 		private static readonly Semver.SemVersion sMinimalVersionForTranslateFileAsyn = new Semver.SemVersion(1, 0, 0);
 
 		public string ServerVersion { get; private set; }
 
+		public TranslationOptions TranslationOptions { get; set; }
+
+		public bool CanTranslate => TranslationOptions != null && TranslationOptions.Status != TranslationOptionsStatus.Invalid;
+
+		public int? RequestMaxRawBodyLengthInKB { get; }
+
 		public TranslationAPIService(ServerSettings serverSettings)
 			: base(serverSettings)
 		{
 			CanTranslateFileAsync = serverSettings.CanTranslateFileAsync;
+			RequestMaxRawBodyLengthInKB = serverSettings.RequestMaxRawBodyLengthInKB;
 		}
 
 		private string LoggableKey => mKey != null ? "****" : null;
@@ -419,6 +426,23 @@ namespace FENRAVO.TranslationAPI
 			}, token);
 
 			return result;
+		}
+
+		Task<LanguagePairWithProfiles[]> ITranslationAPI.GetPropertiesAsync(CancellationToken ct, ProfilesSort sortProfiles) => GetPropertiesAsync(ct, sortProfiles);
+
+		Task<string> ITranslationAPI.TranslateAsync(string source, CancellationToken token, string format) => TranslateAsync(TranslationOptions, source, token, format);
+
+		Task<string[]> ITranslationAPI.TranslateAsync(string[] sources, CancellationToken token, string format) => TranslateAsync(TranslationOptions, sources, token, format);
+
+		Task<TranslationResponse> ITranslationAPI.TranslateExAsync(string source, CancellationToken token, string format) => TranslateExAsync(TranslationOptions, source, token, format);
+
+		Task<TranslationResponse[]> ITranslationAPI.TranslateExAsync(string[] sources, CancellationToken token, string format) => TranslateExAsync(TranslationOptions, sources, token, format);
+
+		async Task<string> ITranslationAPI.SendFeedbackAsync(TranslationFeedback feedback, CancellationToken token)
+		{
+			var feedbackId = await SendfeedbackAsync(feedback, token).ConfigureAwait(false);
+			feedback.SetFeedbackId(feedbackId);
+			return feedbackId;
 		}
 
 		public async Task<string> SendfeedbackAsync(TranslationFeedback feedback, CancellationToken ct)

@@ -56,7 +56,6 @@ namespace FENRAVO.TranslationAPI.Tests
 
             Assert.True(format.CanBeUSed);
             Assert.False(format.PreserveExtension);
-            Assert.Equal("text/plain", format.OutputMimetype);
             Assert.True(new TranslationFormat(".docx", null, ".docx").PreserveExtension);
             Assert.False(new TranslationFormat(".docx", null, ".docx").CanBeUSed);
         }

@@ -5,9 +5,9 @@ namespace FENRAVO.Common.APIService
     /// </summary>
     public class ServerSettings
     {
-        public string ServerbaseAdress { get; set; }
+        public string ServerbaseAdress { get; }
 
-        public string Key { get; set; }
+        public string Key { get; }
 
         /// <summary>
         /// When null, the service asks the back end's version

@@ -4,21 +4,21 @@ namespace FENRAVO.TranslationAPI
 
     public class TranslationFormat
     {
-        private readonly TranslationFormatCapability mTranlsationFormatCapability;
+        private readonly TranslationFormatCapability mTranslationFormatCapability;
 
         public TranslationFormatCapability Capability
         {
-            get { return mTranlsationFormatCapability; }
+            get { return mTranslationFormatCapability; }
         }
 
         public string InputMimetype
         {
-            get { return mTranlsationFormatCapability.InputMimetype; }
+            get { return mTranslationFormatCapability.InputMimetype; }
         }
 
         public string OutputMimetype
         {
-            get { return mTranlsationFormatCapability.OutputMimetype; }
+            get { return mTranslationFormatCapability.OutputMimetype; }
         }
 
         public string SourceFileExtension { get;  }
@@ -27,7 +27,7 @@ namespace FENRAVO.TranslationAPI
 
         public bool CanBeUSed
         {
-            get { return mTranlsationFormatCapability != null; }
+            get { return mTranslationFormatCapability != null; }
         }
 
         public bool PreserveExtension
@@ -35,10 +35,10 @@ namespace FENRAVO.TranslationAPI
             get { return object.Equals(SourceFileExtension, TargetFileExtension); }
         }
 
-        public TranslationFormat(string sourceFileExtension, TranslationFormatCapability tranlsationFormatCapability, string targetFileExtension)
+        public TranslationFormat(string sourceFileExtension, TranslationFormatCapability translationFormatCapability, string targetFileExtension)
         {
             SourceFileExtension = sourceFileExtension;
-            mTranlsationFormatCapability = tranlsationFormatCapability;
+            mTranslationFormatCapability = translationFormatCapability;
             TargetFileExtension = targetFileExtension;
         }
     }

@@ -17,7 +17,7 @@ namespace FENRAVO.TranslationAPI
 	public class TranslationAPIService : APIServiceBase, ITranslationAPI
 	{
 		public bool? CanTranslateFileAsync { get; set; }
-		private static readonly Semver.SemVersion sMinimalVersionForTranslateFileAsyn = new Semver.SemVersion(1, 0, 0);
+		private static readonly Semver.SemVersion sMinimalVersionForTranslateFileAsync = new Semver.SemVersion(1, 0, 0);
 
 		public string ServerVersion { get; private set; }
 
@@ -245,7 +245,7 @@ namespace FENRAVO.TranslationAPI
 						Logger.Debug("Calling TranslationAPIService.UpdateProfileAsync(ServerbaseAdress = {@mServerbaseAdress}, Key = {@mKey})", this.mServerbaseAdress, LoggableKey);
 						if (!this.CanTranslateFileAsync.HasValue)
 						{
-							this.CanTranslateFileAsync = version.ComparePrecedenceTo(sMinimalVersionForTranslateFileAsyn) >= 0;
+							this.CanTranslateFileAsync = version.ComparePrecedenceTo(sMinimalVersionForTranslateFileAsync) >= 0;
 						}
 					}
 				}

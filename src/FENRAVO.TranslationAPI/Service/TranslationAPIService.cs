@@ -1,4 +1,3 @@
-using Newtonsoft.Json;
 using FENRAVO.Common.APIService;
 using FENRAVO.SerilogAbstraction;
 using System;
@@ -190,9 +189,9 @@ namespace FENRAVO.TranslationAPI
 		{
 			return await TaskEx.Run<string>(async () =>
 			{
-				var response = await PropertiesClient.GetAsync(GetRequestUri("translation/apiVersion"), ct);
+				var httpResponse = await PropertiesClient.GetAsync(GetRequestUri("translation/apiVersion"), ct);
 
-				if (response is HttpResponseMessage httpResponse)
+				if (httpResponse != null)
 				{
 					if (httpResponse.IsSuccessStatusCode)
 					{
@@ -271,8 +270,7 @@ namespace FENRAVO.TranslationAPI
 				if (injectSourceAuto)
 					TranslationAPIService.InjectSourceAuto(languagePairsWithProfiles);
 
-				var arrayResult = languagePairsWithProfiles?.ToArray();
-				return arrayResult;
+				return languagePairsWithProfiles?.ToArray();
 			}, ct);
 		}
 
@@ -280,13 +278,12 @@ namespace FENRAVO.TranslationAPI
 		{
 			return await TaskEx.Run<TranslationFormatCapability[]>(async () =>
 			{
-				HttpResponseMessage httpResponse = null;
 				using (HttpRequestMessage request = this.CreateRequestMessage("translation/supportedFormats"))
 				{
-					httpResponse = (await PropertiesClient.SendAsync(request, ct).ConfigureAwait(false));
+					HttpResponseMessage httpResponse = await PropertiesClient.SendAsync(request, ct).ConfigureAwait(false);
 					try
 					{
-						var supportedFormats = await FENRAVO.Common.APIService.APIServiceBase.OptionnalReadAsValidJSONWarningErrorAsync<SupportedFileFormatsResponse>(httpResponse).ConfigureAwait(false);
+						var supportedFormats = await OptionnalReadAsValidJSONWarningErrorAsync<SupportedFileFormatsResponse>(httpResponse).ConfigureAwait(false);
 
 						return supportedFormats?.FileFormats;
 					}
@@ -320,9 +317,7 @@ namespace FENRAVO.TranslationAPI
 
 				if (langResponse.Outputs != null && langResponse.Outputs.Length > 0)
 				{
-					var resultList = new List<string>(langResponse.Outputs.Length);
-					resultList.AddRange(langResponse.Outputs.Select(detection => detection.DetectedLanguage));
-					return resultList.ToArray();
+					return langResponse.Outputs.Select(detection => detection.DetectedLanguage).ToArray();
 				}
 				return null;
 			}, ct);
@@ -350,7 +345,7 @@ namespace FENRAVO.TranslationAPI
 			if (translationOptions.SourceEqualTarget())
 				return sources;
 
-			var result = await TaskEx.Run<string[]>(async () =>
+			return await TaskEx.Run<string[]>(async () =>
 			{
 				var request = this.CreateJSONRequestMessage<TranslationRequest>("translate", HttpMethod.Post, new TranslationRequest
 				{
@@ -372,14 +367,10 @@ namespace FENRAVO.TranslationAPI
 					{
 						throw new TranslationAPIException($"Only one translation with error:\"{response.Outputs[0].Error}\"");
 					}
-					var resultList = new List<string>(response.Outputs.Length);
-					resultList.AddRange(response.Outputs.Select((translatedText) => translatedText.Output));
-					return resultList.ToArray();
+					return response.Outputs.Select((translatedText) => translatedText.Output).ToArray();
 				}
 				return null;
 			}, token);
-
-			return result;
 		}
 
 		public async Task<TranslationResponse> TranslateExAsync(TranslationOptions translationOptions, string source, CancellationToken token, string format = null)
@@ -397,7 +388,7 @@ namespace FENRAVO.TranslationAPI
 		{
 			if (translationOptions == null) throw new ArgumentNullException(nameof(translationOptions));
 
-			var result = await TaskEx.Run<TranslationResponse[]>(async () =>
+			return await TaskEx.Run<TranslationResponse[]>(async () =>
 			{
 				var request = this.CreateJSONRequestMessage<TranslationRequest>("translate", HttpMethod.Post, new TranslationRequest
 				{
@@ -424,8 +415,6 @@ namespace FENRAVO.TranslationAPI
 				}
 				return null;
 			}, token);
-
-			return result;
 		}
 
 		Task<LanguagePairWithProfiles[]> ITranslationAPI.GetPropertiesAsync(CancellationToken ct, ProfilesSort sortProfiles) => GetPropertiesAsync(ct, sortProfiles);
@@ -473,36 +462,17 @@ namespace FENRAVO.TranslationAPI
 															content,
 															"&" + queryStringFormatter);
 
-					HttpResponseMessage httpResponse = null;
-					try
-					{
-						httpResponse = await Client.SendAsync(request, ct).ConfigureAwait(false);
-					}
-					catch (Exception)
-					{
-						throw;
-					}
+					HttpResponseMessage httpResponse = await Client.SendAsync(request, ct).ConfigureAwait(false);
 
 					if (httpResponse.IsSuccessStatusCode)
 					{
-						try
-						{
-							var outputStream = await httpResponse.Content.ReadAsStreamAsync().ConfigureAwait(false);
-							return outputStream;
-						}
-						catch (Exception ex)
-						{
-							var msg = ex.Message;
-							throw;
-						}
+						return await httpResponse.Content.ReadAsStreamAsync().ConfigureAwait(false);
 					}
 					else
 					{
-						var statusCode = httpResponse.StatusCode;
-						var reason = httpResponse.ReasonPhrase;
-						var content2 = await httpResponse.Content.ReadAsStringAsync();
+						var errorContent = await httpResponse.Content.ReadAsStringAsync();
 
-						throw new APIException($"Filter/import failed {statusCode}:{reason} {content2}");
+						throw new APIException($"Filter/import failed {httpResponse.StatusCode}:{httpResponse.ReasonPhrase} {errorContent}");
 					}
 				}, ct).ConfigureAwait(false);
 		}

@@ -2,7 +2,6 @@ namespace FENRAVO.TranslationAPI
 {
     using System;
     using FENRAVO.Common.APIService;
-    using FENRAVO.Common.APIService.Data;
 
     /// <summary>
     /// Error returned while using Translation API
@@ -15,7 +14,7 @@ namespace FENRAVO.TranslationAPI
         public TranslationAPIException(string message)
             :base (message) { }
 
-        public TranslationAPIException(string message, System.Exception innerException)
+        public TranslationAPIException(string message, Exception innerException)
             :base (message, innerException) { }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using FENRAVO.TranslationAPI.Data;
 
 namespace FENRAVO.TranslationAPI
 {

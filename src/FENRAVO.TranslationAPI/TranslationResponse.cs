@@ -1,5 +1,3 @@
-using Newtonsoft.Json;
-
 namespace FENRAVO.TranslationAPI
 {
     public class TranslationResponse
